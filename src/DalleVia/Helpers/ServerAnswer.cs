@@ -1,0 +1,11 @@
+using Android.Widget;
+
+namespace DalleVia.Helpers
+{
+	public enum ServerAnswer
+	{
+		Success,
+		NotInternet,
+		TokenExpired
+	}
+}

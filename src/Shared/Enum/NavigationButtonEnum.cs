@@ -1,0 +1,9 @@
+using System;
+
+namespace Shared.Enum
+{
+    public enum NavigationButtonEnum
+    {
+        Exit = 0
+    }
+}

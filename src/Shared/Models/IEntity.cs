@@ -1,0 +1,7 @@
+namespace Shared.Models
+{
+	public interface IEntity
+	{
+		int Id { get; set; }
+	}
+}

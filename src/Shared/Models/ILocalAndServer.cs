@@ -1,0 +1,7 @@
+namespace Shared.Models
+{
+	public interface ILocalAndServer : IEntity
+	{
+		int ServerId { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Shared.Models.Server
+{
+    public class ApartmentData : CommonObjectServer
+    {
+        public Data Data { get; set; }
+    }
+}

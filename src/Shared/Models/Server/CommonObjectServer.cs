@@ -1,0 +1,7 @@
+namespace Shared.Models.Server
+{
+    public class CommonObjectServer
+    {
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Shared.Models.Server
+{
+    public class EventsApart : CommonObjectServer
+    {
+        public List<DatumEvents> Data { get; set; }
+    }
+}

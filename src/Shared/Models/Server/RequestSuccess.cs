@@ -1,0 +1,6 @@
+namespace Shared.Models.Server
+{
+    public class RequestSuccess : CommonObjectServer
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Shared.Models.Server
+{
+    public class RequestTypes
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Shared.Models.Server
+{
+    public class Token
+    {
+        public string Value { get; set; }
+    }
+}
