@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using Shared.Models;
 using Shared.Models.Local;
-using CleverBiz.Models;
+using SelreDex.Models;
 using Shared.Models.Server;
 using Shared.Helpers;
 

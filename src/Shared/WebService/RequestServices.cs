@@ -3,7 +3,7 @@ using System.Linq;
 using Shared.Models.Server;
 using Shared.Models;
 using Shared.Models.Local;
-using CleverBiz.Models;
+using SelreDex.Models;
 
 namespace Shared.WebService
 {

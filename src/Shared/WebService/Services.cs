@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Xamarin.Auth;
-using PCLCrypto;
 using Shared.Models;
 using Shared.WebService;
 

@@ -470,7 +470,7 @@ namespace SydaNex.Activity
             {
                 _delayThread?.Invoke();
                 _bigRedButton.IsOn = !_bigRedButton.IsOn;
-                ScadaService.SetValue(_bigRedButton.IsOn ? SetValueEnum.OffAllApartment : SetValueEnum.OnAllApartment);
+                ScadaService.SetValue(_bigRedButton.IsOn ? SetValueEnum.TurnOffAll : SetValueEnum.TurnOnAll);
             };
 
             _thread = new System.Threading.Thread(UpdateAll);

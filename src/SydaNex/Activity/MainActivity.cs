@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Microsoft.AppCenter.Analytics;
 using Shared.Helpers;
 using Shared.Models;
 using Shared.WebService;

@@ -8,7 +8,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Widget;
 using SelreDex.Models;
-using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Shared.Helpers;
 using Shared.Models;

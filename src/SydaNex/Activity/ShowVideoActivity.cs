@@ -76,7 +76,7 @@ namespace SydaNex.Activity
                 return;
 
             var generator = new VideoUrlGenerate();
-            _webView.LoadUrl(generator.GenerateVideoString(_cameraId, value, 24));
+            _webView.LoadUrl(generator.GenerateVideoStringFromToArchive(_startDateTime, _endDateTime, _cameraId, value, 24));
         }
     }
 }

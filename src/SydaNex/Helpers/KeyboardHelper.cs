@@ -6,7 +6,6 @@ using Android.Support.V7.Widget;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Android.Views;
-using UserManager = Android.OS.UserManager;
 
 namespace SydaNex.Helpers
 {

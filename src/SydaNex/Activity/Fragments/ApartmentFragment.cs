@@ -133,7 +133,7 @@ namespace SydaNex.Activity.Fragments
             // The first value is sent when a tap turns the switch on, the second when it turns it
             // off.
             _valveHvsFunc.InitAction(SetValueEnum.OpenValveHVS,SetValueEnum.CloseValveHVS);
-            _valveGvsFunc.InitAction(SetValueEnum.OpenValveGVS,SetValueEnum.OpenValveGVS);
+            _valveGvsFunc.InitAction(SetValueEnum.OpenValveGVS,SetValueEnum.CloseValveGVS);
             _warmValveFunc.InitAction(SetValueEnum.OpenValveWarm ,SetValueEnum.CloseValveWarm );
             _lightFunc.InitAction(SetValueEnum.TurnOnLight ,SetValueEnum.TurnOffLight );
             _outletFunc.InitAction(SetValueEnum.TurnOnOutlet ,SetValueEnum.TurnOffOutlet );
@@ -156,12 +156,12 @@ namespace SydaNex.Activity.Fragments
                 _valveGvsFunc.BadSetOff();
             } );
             // Flips the button's local state first, so the command matches the new state: on sends
-            // SwitchAllOn and off sends SwitchAllOff.
+            // TurnOffAll (BtnOnOff "1" is "Выключить все") and off sends TurnOnAll.
             _textAllOffButton.Click += (sender, args) =>
             {
                 _delayThread?.Invoke();
                 _bigRedButton.IsOn = !_bigRedButton.IsOn;
-                ScadaService.SetValue(_bigRedButton.IsOn ? SetValueEnum.SwitchAllOn : SetValueEnum.SwitchAllOff);
+                ScadaService.SetValue(_bigRedButton.IsOn ? SetValueEnum.TurnOffAll : SetValueEnum.TurnOnAll);
             };
             // Started last, after every wrapper exists, because each snapshot is applied to them.
             _thread = new Thread(UpdateAll);

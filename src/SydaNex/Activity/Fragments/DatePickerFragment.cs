@@ -3,7 +3,6 @@ using Android.App;
 using Android.OS;
 using Android.Util;
 using Android.Widget;
-using Android.Database.Sqlite;
 using Android.Content;
 
 namespace SydaNex.Activity.Fragments

@@ -8,7 +8,7 @@ namespace SydaNex.Helpers.AlertDIalog
         public string Name { get; set; }
         public EventHandler<DialogClickEventArgs> Function { get; internal set; }
                 
-        public AlertDialogButtonModel(string name, EventHandler<DialogClickEventArgs> function)
+        public AlertDialogButtonModel(string name, EventHandler<DialogClickEventArgs> function = null)
         {
             Name = name;
             Function = function;

@@ -1,0 +1,7 @@
+namespace Shared.Models.Server
+{
+    public class RootObjectToken : CommonObjectServer
+    {
+        public Token Token { get; set; }
+    }
+}
