@@ -94,6 +94,8 @@ namespace Android.App
                 var activity = (Activity)Activator.CreateInstance(intent.Component);
                 activity.Intent = intent;
                 Top?.PerformPause();
+                Focus = null;
+                KeyboardShown = false;
                 Stack.Add(activity);
                 activity.PerformCreate();
                 if (Top == activity)

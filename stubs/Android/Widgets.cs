@@ -45,7 +45,13 @@ namespace Android.Widget
             Text = ((AttributeSet)attrs).Get("text") ?? "";
         }
 
-        public string Text { get; set; } = "";
+        private string _text = "";
+
+        public string Text
+        {
+            get => _text;
+            set => _text = value ?? "";
+        }
         public Color? TextColor { get; private set; }
         public Typeface Typeface { get; private set; }
 
