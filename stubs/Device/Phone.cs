@@ -28,6 +28,8 @@ namespace Device
             var webProxy = new WebProxy(proxy);
             System.Net.Http.HttpClient.DefaultProxy = webProxy;
             WebRequest.DefaultWebProxy = webProxy;
+            // The app's own folder, which a phone makes when the app is installed.
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
             Console.SetOut(_log);
         }
 
@@ -91,7 +93,8 @@ namespace Device
                         Host.Pump(int.Parse(words[1]), false);
                         break;
                     case "logcat":
-                        return string.Join(Environment.NewLine, _log.Last(words.Length > 1 ? int.Parse(words[1]) : 20));
+                        var lines = _log.Last(words.Length > 1 ? int.Parse(words[1]) : 20);
+                        return string.Join(Environment.NewLine, lines.Append("└──"));
                     default:
                         return "unknown command: " + command + Environment.NewLine + Commands;
                 }
