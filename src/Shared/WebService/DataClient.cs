@@ -61,7 +61,7 @@ namespace Shared.WebService
                     foreach (var item in dbEvents)
                     {
                         var itemNew = newEvents?.Where(t => t.RoomId == item.RoomId); // сравниваем базу 
-                        if (itemNew != null)
+                        if (!itemNew.Any())
                         {
                             newClears.Add(new ClearEvents { RoomId = item.RoomId, LastEventId = item.LastEventId }); // добавили в новый список события чистые 
                         }
