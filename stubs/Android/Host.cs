@@ -56,22 +56,18 @@ namespace Android.App
 
         public static void EndWork() => Interlocked.Decrement(ref _work);
 
-        /// <summary>Runs posted work until nothing is pending for a moment, or for at most maxMs.</summary>
+        /// <summary>Runs posted work until none is queued or pending elsewhere, or for at most maxMs.</summary>
         public static void Pump(int maxMs, bool untilIdle = true)
         {
-            var end = DateTime.UtcNow.AddMilliseconds(maxMs);
-            var quietSince = DateTime.UtcNow;
-            while (DateTime.UtcNow < end)
+            var start = DateTime.UtcNow;
+            while ((DateTime.UtcNow - start).TotalMilliseconds < maxMs)
             {
-                if (Queue.TryTake(out var action, 20))
-                {
+                if (Queue.TryTake(out var action))
                     Run(action);
-                    quietSince = DateTime.UtcNow;
-                }
-                else if (untilIdle && Volatile.Read(ref _work) == 0 && (DateTime.UtcNow - quietSince).TotalMilliseconds > 150)
-                {
+                else if (untilIdle && Volatile.Read(ref _work) == 0 && (DateTime.UtcNow - start).TotalMilliseconds > 150)
                     return;
-                }
+                else if (Queue.TryTake(out action, 10))
+                    Run(action);
             }
         }
 

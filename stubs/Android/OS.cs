@@ -64,7 +64,7 @@ namespace Android.OS
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {
-            var root = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            var root = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile);
             return new Java.IO.File(System.IO.Path.Combine(root, type));
         }
     }

@@ -28,8 +28,9 @@ namespace Device
             var webProxy = new WebProxy(proxy);
             System.Net.Http.HttpClient.DefaultProxy = webProxy;
             WebRequest.DefaultWebProxy = webProxy;
-            // The app's own folder, which a phone makes when the app is installed.
+            // The app's own folders, which a phone makes when the app is installed.
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             Console.SetOut(_log);
         }
 

@@ -23,6 +23,7 @@ namespace SydaNex.Tests
             Environment.SetEnvironmentVariable("HOME", NewHome());
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
         }
 
         public static string NewHome()
