@@ -51,6 +51,12 @@ namespace Servers
         private void Map(WebApplication app)
         {
             var s = State;
+            // Each answer takes as long as a mobile network's round trip would.
+            app.Use(async (c, next) =>
+            {
+                await Task.Delay(20);
+                await next();
+            });
             // Sign-in server.
             app.MapGet("/api/Account/Check", (HttpContext c) => Lock(() => User(c) != null ? Results.Text("OK") : Results.Text("Incorrect", statusCode: 401)));
             app.MapGet("/api/Account/UserName", (HttpContext c) => Lock(() => User(c) is Account a ? Results.Text(a.Name) : Results.Text("Incorrect", statusCode: 401)));
