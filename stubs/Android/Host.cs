@@ -87,6 +87,7 @@ namespace Android.App
         {
             Post(() =>
             {
+                Console.WriteLine("ActivityManager: START " + intent.Component.FullName);
                 var activity = (Activity)Activator.CreateInstance(intent.Component);
                 activity.Intent = intent;
                 Top?.PerformPause();

@@ -163,7 +163,7 @@ namespace Android.Views
 
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            var height = LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : ContentHeight();
+            var height = ContentHeight();
             var size = MeasureSpec.GetSize(heightMeasureSpec);
             var mode = MeasureSpec.GetMode(heightMeasureSpec);
             if (mode == MeasureSpecMode.Exactly)
@@ -276,10 +276,17 @@ namespace Android.Views
             var height = 0;
             foreach (var child in _children.Where(c => c.Visibility != ViewStates.Gone))
             {
-                child.Measure(0, 0);
+                MeasureChild(child);
                 height += child.MeasuredHeight;
             }
             return height;
+        }
+
+        /// <summary>Measures a child at the height its layout params ask for, else at its content's.</summary>
+        internal static void MeasureChild(View child)
+        {
+            var height = child.LayoutParameters?.Height ?? 0;
+            child.Measure(0, height > 0 ? MeasureSpec.MakeMeasureSpec(height, MeasureSpecMode.Exactly) : 0);
         }
 
         internal override void Collect(Func<View, bool> match, List<View> found, bool visibleOnly = true)

@@ -164,7 +164,7 @@ namespace Android.Widget
             var height = 0;
             for (int i = 0; i < ChildCount; i++)
             {
-                GetChildAt(i).Measure(0, 0);
+                MeasureChild(GetChildAt(i));
                 height = Math.Max(height, GetChildAt(i).MeasuredHeight);
             }
             return height;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using StbImageWriteSharp;
 using Xunit;
 
@@ -61,7 +62,7 @@ namespace SydaNex.Tests
             using (var phone = new Phone(servers.Port))
             {
                 Assert.Contains("RecyclerView #complexVideoList", phone.SignIn());
-                var screen = phone.Run("tap ApartmentLayout");
+                var screen = phone.Run("tap ApartmentLayout", "wait 500");
                 Assert.StartsWith("┌─ MainActivity: [burger] Счетчики", screen);
                 Assert.Contains("TextView #temp \"22.5\"", screen);
                 screen = phone.Run("tap LogLayout");
@@ -120,6 +121,24 @@ namespace SydaNex.Tests
                 Assert.Contains("Не удалось отправить заявку", phone.Run("tap SendButton"));
                 servers.Dispose();
                 Assert.Contains("Нет подключения к интернету", phone.Run("press positive", "tap SendButton"));
+            }
+        }
+
+        [Fact]
+        public void EveryDeclaredActivityStartsAndFindsTheViewsItsCodeLooksUp()
+        {
+            var declared = typeof(Resource).Assembly.GetTypes()
+                .Where(t => typeof(Android.App.Activity).IsAssignableFrom(t) && t.GetCustomAttribute<Android.App.ActivityAttribute>() != null).ToList();
+            using (var servers = Servers.Servers.Start(0))
+            using (var phone = new Phone(servers.Port))
+            {
+                var log = phone.SignIn() + phone.Run("logcat 1000");
+                log += phone.Run("tap rootLayout 0", "tap ArhiveButton", "tap DateLayout", "date 2026-12-17", "tap videoImageView 0", "back", "back", "logcat 1000");
+                foreach (var item in new[] { "nav_news", "nav_channels", "nav_support", "nav_my" })
+                    log += phone.Run("home", "menu " + item, "logcat 1000");
+                Assert.DoesNotContain("FATAL", log);
+                Assert.All(declared, t => Assert.Contains("ActivityManager: START " + t.FullName, log));
+                Assert.Equal(9, declared.Count);
             }
         }
 
