@@ -1,6 +1,7 @@
 // Stand-in for the outside servers: `dotnet run --project stubs/Servers [-- --port 5080]`.
 // Lines "set NAME VALUE" on standard input change a SCADA value, as a sensor would.
 using System;
+using System.Threading;
 
 namespace Servers
 {
@@ -18,30 +19,34 @@ namespace Servers
             using (var servers = Servers.Start(port))
             {
                 Console.WriteLine($"Servers on http://127.0.0.1:{servers.Port}; account {State.Email} / {State.Password}");
-                string line;
-                while ((line = Console.ReadLine()) != null)
+                new Thread(() => ReadSensors(servers.State)) { IsBackground = true }.Start();
+                servers.WaitForShutdown();
+            }
+        }
+
+        private static void ReadSensors(State state)
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 3 && words[0] == "set")
                 {
-                    var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-                    if (words.Length == 3 && words[0] == "set")
+                    try
                     {
-                        try
-                        {
-                            lock (servers.State.Locker)
-                                servers.State.Set(words[1], words[2]);
-                            Console.WriteLine($"{words[1]} = {words[2]}");
-                        }
-                        catch (ArgumentException e)
-                        {
-                            Console.WriteLine(e.Message);
-                        }
+                        lock (state.Locker)
+                            state.Set(words[1], words[2]);
+                        Console.WriteLine($"{words[1]} = {words[2]}");
                     }
-                    else if (words.Length > 0)
+                    catch (ArgumentException e)
                     {
-                        Console.WriteLine("set NAME VALUE");
+                        Console.WriteLine(e.Message);
                     }
                 }
-                // Without an input the servers go on until they are stopped.
-                System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+                else if (words.Length > 0)
+                {
+                    Console.WriteLine("set NAME VALUE");
+                }
             }
         }
     }

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using StbImageWriteSharp;
 
@@ -41,6 +42,9 @@ namespace Servers
             app.StartAsync().Wait();
             return servers;
         }
+
+        /// <summary>Returns when the servers are stopped (Ctrl+C or a termination signal).</summary>
+        public void WaitForShutdown() => _app.WaitForShutdownAsync().Wait();
 
         public void Dispose()
         {

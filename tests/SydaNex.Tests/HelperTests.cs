@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -119,10 +120,10 @@ namespace SydaNex.Tests
         }
 
         [Fact]
-        public void CheckStrToastsTheErrorAnswersAndKeepsTheOthers()
+        public async Task CheckStrToastsTheErrorAnswersAndKeepsTheOthers()
         {
             var servers = Env.Servers;
-            AuthorizeHelper.Login(Servers.State.Email, Servers.State.Password).Wait();
+            await AuthorizeHelper.Login(Servers.State.Email, Servers.State.Password);
             var activity = Launch<VideoListActivity>();
             var probe = new ProbeFragment();
             activity.FragmentManager.BeginTransaction().Replace(Resource.Id.FrameLayout, probe).Commit();

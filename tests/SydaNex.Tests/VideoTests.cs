@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using DalleVia.Helpers;
 using Shared.Models.Video;
 using Shared.WebService;
@@ -85,10 +86,10 @@ namespace SydaNex.Tests
         }
 
         [Fact]
-        public void TheLiveAddressComesFromTheApiAndIsMadeUpWithoutIt()
+        public async Task TheLiveAddressComesFromTheApiAndIsMadeUpWithoutIt()
         {
             var servers = Env.Servers;
-            AuthorizeHelper.Login(Servers.State.Email, Servers.State.Password).Wait();
+            await AuthorizeHelper.Login(Servers.State.Email, Servers.State.Password);
             var live = new VideoUrlGenerate().GenerateVideoString(2);
             Assert.Matches("^http://api.production.example/stream/action.do\\?video_in=CAM:2&sessionid=[-0-9a-f]{36}&imageWidth=640$", live);
             AuthorizeHelper.LogOut();
