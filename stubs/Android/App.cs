@@ -101,7 +101,6 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public View ContentView { get; private set; }
-        public bool IsFinishing { get; private set; }
         internal bool Resumed { get; private set; }
         public FragmentManager FragmentManager => _fragmentManager ?? (_fragmentManager = new FragmentManager(this));
 
@@ -170,7 +169,6 @@ namespace Android.App
 
         public void Finish()
         {
-            IsFinishing = true;
             Host.Post(() => Host.Remove(this));
         }
 
@@ -286,13 +284,11 @@ namespace Android.App
 
         public Context Context { get; }
         public bool Cancelable { get; private set; } = true;
-        public bool IsShowing => Host.Dialogs.Contains(this);
-
         public void SetCancelable(bool flag) => Cancelable = flag;
 
         public void Show()
         {
-            if (!IsShowing)
+            if (!Host.Dialogs.Contains(this))
                 Host.Dialogs.Add(this);
         }
 

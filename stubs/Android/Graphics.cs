@@ -40,7 +40,6 @@ namespace Android.Graphics
 
     public class Typeface : Java.Lang.Object
     {
-        public static Typeface Default { get; } = new Typeface();
         public static Typeface DefaultBold { get; } = new Typeface();
     }
 

@@ -25,7 +25,6 @@ namespace Android.App
         public static List<Dialog> Dialogs { get; } = new List<Dialog>();
         public static List<string> Toasts { get; } = new List<string>();
         public static HashSet<string> Granted { get; } = new HashSet<string>();
-        public static List<string> PermissionRequests { get; } = new List<string>();
         public static bool KeyboardShown { get; set; }
         public static View Focus { get; set; }
         public static string ResourcesDir { get; private set; }

@@ -45,8 +45,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        LollipopMr1 = 22,
-        M = 23,
         P = 28
     }
 
@@ -108,9 +106,7 @@ namespace Android.Runtime
 {
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2
+        DoNotTransfer = 0
     }
 
     [AttributeUsage(AttributeTargets.Assembly)]

@@ -173,7 +173,6 @@ namespace Android.Support.V4.App
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
             Console.WriteLine($"{activity.GetType().Name} asks for {string.Join(", ", permissions)}: granted");
-            Host.PermissionRequests.Add(activity.GetType().Name + ": " + string.Join(", ", permissions));
             Host.Granted.UnionWith(permissions);
         }
     }
@@ -223,7 +222,7 @@ namespace Android.Support.Design.Widget
         public void Select(int itemId)
         {
             var item = _menu.First(m => m.ItemId == itemId);
-            NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(true, item));
+            NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(item));
         }
 
         internal override void Collect(Func<View, bool> match, List<View> found, bool visibleOnly = true)
@@ -241,13 +240,11 @@ namespace Android.Support.Design.Widget
 
         public class NavigationItemSelectedEventArgs : EventArgs
         {
-            public NavigationItemSelectedEventArgs(bool handled, IMenuItem menuItem)
+            public NavigationItemSelectedEventArgs(IMenuItem menuItem)
             {
-                Handled = handled;
                 MenuItem = menuItem;
             }
 
-            public bool Handled { get; set; }
             public IMenuItem MenuItem { get; }
         }
     }

@@ -28,10 +28,7 @@ namespace Android.Views
     {
         NoGravity = 0,
         Left = 3,
-        Right = 5,
-        Center = 17,
-        Top = 48,
-        Bottom = 80
+        Right = 5
     }
 
     [Flags]
@@ -50,8 +47,6 @@ namespace Android.Views
     public enum MotionEventActions
     {
         Down = 0,
-        Up = 1,
-        Move = 2,
         PointerDown = 5
     }
 
@@ -435,7 +430,6 @@ namespace Android.Views.InputMethods
     public enum HideSoftInputFlags
     {
         None = 0,
-        ImplicitOnly = 1,
         NotAlways = 2
     }
 

@@ -255,18 +255,12 @@ namespace Android.Widget
 
         public class ItemSelectedEventArgs : EventArgs
         {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id)
+            public ItemSelectedEventArgs(int position)
             {
-                Parent = parent;
-                View = view;
                 Position = position;
-                Id = id;
             }
 
-            public AdapterView Parent { get; }
-            public View View { get; }
             public int Position { get; }
-            public long Id { get; }
         }
     }
 
@@ -279,14 +273,6 @@ namespace Android.Widget
         }
 
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
-        public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs)
-        {
-        }
-
-        public ListView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs)
         {
         }
 
@@ -366,7 +352,7 @@ namespace Android.Widget
                 if (position == SelectedItemPosition)
                     return;
                 SelectedItemPosition = position;
-                ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
+                ItemSelected?.Invoke(this, new ItemSelectedEventArgs(position));
             });
         }
 
@@ -403,9 +389,7 @@ namespace Android.Webkit
     {
         public enum PluginState
         {
-            On,
-            OnDemand,
-            Off
+            On
         }
 
         public bool JavaScriptEnabled { get; set; }
