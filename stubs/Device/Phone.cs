@@ -117,14 +117,16 @@ namespace Device
             return views[index];
         }
 
+        private static Dialog ShownDialog => Host.Dialogs.LastOrDefault(d => d.Context == Host.Top);
+
         private static T TopDialog<T>() where T : Dialog
         {
-            return Host.Dialogs.LastOrDefault(d => d.Context == Host.Top) as T ?? throw new InvalidOperationException("no such dialog on the screen");
+            return ShownDialog as T ?? throw new InvalidOperationException("no such dialog on the screen");
         }
 
         private static void Back()
         {
-            var dialog = Host.Dialogs.LastOrDefault(d => d.Context == Host.Top);
+            var dialog = ShownDialog;
             var drawer = Host.Views<DrawerLayout>().FirstOrDefault(d => d.IsOpen);
             if (dialog != null)
             {

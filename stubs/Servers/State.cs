@@ -98,16 +98,14 @@ namespace Servers
         /// <summary>Applies a SetValueEnum command; false for a number the SCADA does not know.</summary>
         public bool Command(int command)
         {
-            switch (command)
+            // TurnOffAll (0) closes the valves and switches off light and sockets; TurnOnAll (9) does the reverse.
+            if (command == 0 || command == 9)
             {
-                case 0:
-                    Set("BtnOnOff", "1");
-                    new[] { "ValveHVS", "ValveGVS", "ValveHeating", "Light", "Outlet" }.ToList().ForEach(k => Set(k, "0"));
-                    return true;
-                case 9:
-                    Set("BtnOnOff", "0");
-                    new[] { "ValveHVS", "ValveGVS", "ValveHeating", "Light", "Outlet" }.ToList().ForEach(k => Set(k, "1"));
-                    return true;
+                var on = command == 9 ? "1" : "0";
+                Set("BtnOnOff", command == 9 ? "0" : "1");
+                foreach (var name in new[] { "ValveHVS", "ValveGVS", "ValveHeating", "Light", "Outlet" })
+                    Set(name, on);
+                return true;
             }
             var switches = new Dictionary<int, (string Name, string Value)>
             {
