@@ -102,6 +102,7 @@ namespace Android.App
         public Intent Intent { get; set; }
         public View ContentView { get; private set; }
         internal bool Resumed { get; private set; }
+        public bool IsDestroyed { get; private set; }
         public FragmentManager FragmentManager => _fragmentManager ?? (_fragmentManager = new FragmentManager(this));
 
         public View CurrentFocus
@@ -154,7 +155,12 @@ namespace Android.App
             OnPause();
         }
 
-        internal void PerformDestroy() => OnDestroy();
+        internal void PerformDestroy()
+        {
+            IsDestroyed = true;
+            FragmentManager.Detach();
+            OnDestroy();
+        }
 
         internal virtual string Header() => "";
 
@@ -249,6 +255,8 @@ namespace Android.App
         internal void Resume() => _added.ToList().ForEach(f => f.OnResume());
 
         internal void Pause() => _added.ToList().ForEach(f => f.OnPause());
+
+        internal void Detach() => _added.ForEach(f => f.Activity = null);
     }
 
     public class FragmentTransaction : Java.Lang.Object

@@ -34,10 +34,10 @@ namespace SydaNex.Tests
 
                 var taps = new[]
                 {
-                    ("light", "Light", "1"), ("light", "Light", "0"), ("outlet", "Outlet", "1"), ("outlet", "Outlet", "0"),
-                    ("alarm", "Security", "1"), ("warmValve", "ValveHeating", "1"), ("warmValve", "ValveHeating", "0"),
-                    ("slideViewValveGvs", "ValveHVS", "1"), ("slideViewValveGvs", "ValveHVS", "0"),
-                    ("slideViewValveHvs", "ValveGVS", "1"), ("slideViewValveHvs", "ValveGVS", "0")
+                    ("light", "Light", "1"), ("light", "Light", "0"), ("outlet", "Outlet", "0"), ("outlet", "Outlet", "1"),
+                    ("alarm", "Security", "1"), ("warmValve", "ValveHeating", "0"), ("warmValve", "ValveHeating", "1"),
+                    ("slideViewValveHvs", "ValveHVS", "0"), ("slideViewValveHvs", "ValveHVS", "1"),
+                    ("slideViewValveGvs", "ValveGVS", "0"), ("slideViewValveGvs", "ValveGVS", "1")
                 };
                 foreach (var (id, name, value) in taps)
                 {
@@ -114,6 +114,31 @@ namespace SydaNex.Tests
                 Assert.StartsWith("┌─ LogsActivity: [burger] Логи", screen);
                 var keys = screen.Split('\n').Where(l => l.Contains("#LogKeyNameTextView")).Select(l => l.Split('"')[1]).ToList();
                 Assert.Equal(new[] { "Температура", "Датчик протечки отопление" }, keys);
+
+                Set(servers, "Leak1", "1");
+                Assert.DoesNotContain("toast:", phone.Run("wait 1000"));
+
+                phone.Run("home", "menu nav_my", "wait 500", "tap slideViewValveHvs");
+                Assert.Equal(("0", "1"), (servers.State.Scada["ValveHVS"], servers.State.Scada["ValveGVS"]));
+            }
+        }
+
+        [Fact]
+        public void TheApartmentScreenKeepsWorkingWhenTheApiRefuses()
+        {
+            using (var servers = Servers.Servers.Start(0))
+            using (var phone = new Phone(servers.Port))
+            {
+                phone.SignIn();
+                phone.Run("home", "menu nav_my", "wait 500");
+                lock (servers.State.Locker)
+                    servers.State.Accounts[0].Password = "changed";
+                Set(servers, "Leak1", "1");
+                Assert.Contains("toast: Сработал датчик протечки", phone.Run("wait 500"));
+
+                var screen = phone.Run("home", "menu nav_my", "wait 300", "tap apartmentLinearLayout");
+                Assert.StartsWith("┌─ ApartmentActivity", screen);
+                Assert.DoesNotContain("Выберите квартиру", screen);
             }
         }
     }

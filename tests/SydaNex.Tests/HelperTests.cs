@@ -176,10 +176,8 @@ namespace SydaNex.Tests
 
             public override int GetItemViewType(int position) => position;
 
-            public override long GetItemId(int position) => 9000 + position;
-
             public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType) =>
-                new Holder(new TextView(_context) { Id = 9000 + viewType, Text = _texts[viewType] });
+                new Holder(new TextView(_context) { Text = _texts[viewType] });
 
             public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
             {

@@ -7,6 +7,7 @@ using Shared.Models;
 using Shared.Models.Local;
 using Shared.Models.Video;
 using Shared.WebService;
+using SydaNex.Models;
 using Xunit;
 
 namespace SydaNex.Tests
@@ -136,21 +137,25 @@ namespace SydaNex.Tests
         [Fact]
         public void TheDatabaseSavesUpdatesReadsAndDeletes()
         {
-            var db = CommonDb.GetDb();
-            db.DeleteAll<WidthCameraModel>();
-            var item = new WidthCameraModel { Width = 640 };
-            db.SaveItem(item);
-            Assert.NotEqual(0, item.Id);
-            item.Width = 1280;
-            Assert.Equal(item.Id, db.SaveItem(item));
-            Assert.Equal(1280, db.GetItem<WidthCameraModel>(item.Id).Width);
-            db.SaveItem(new WidthCameraModel { Width = 360 });
-            Assert.Equal(new[] { 1280, 360 }, db.GetItems<WidthCameraModel>().Select(w => w.Width));
-            Assert.Equal(1280, db.GetFirstItem<WidthCameraModel>().Width);
-            Assert.Equal(1, db.DeleteItem<WidthCameraModel>(item.Id));
-            Assert.Null(db.GetItem<WidthCameraModel>(item.Id));
-            db.DeleteAll<WidthCameraModel>();
-            Assert.Empty(db.GetItems<WidthCameraModel>());
+            foreach (var db in new[] { CommonDb.GetDb(), new LocalDbAndroid() })
+            {
+                db.DeleteAll<WidthCameraModel>();
+                var item = new WidthCameraModel { Width = 640 };
+                db.SaveItem(item);
+                Assert.NotEqual(0, item.Id);
+                item.Width = 1280;
+                Assert.Equal(item.Id, db.SaveItem(item));
+                Assert.Equal(1280, db.GetItem<WidthCameraModel>(item.Id).Width);
+                var second = new WidthCameraModel { Width = 360 };
+                var id = db.SaveItem(second);
+                Assert.Equal(second.Id, id);
+                Assert.Equal(new[] { 1280, 360 }, db.GetItems<WidthCameraModel>().Select(w => w.Width));
+                Assert.Equal(1280, db.GetFirstItem<WidthCameraModel>().Width);
+                Assert.Equal(1, db.DeleteItem<WidthCameraModel>(item.Id));
+                Assert.Null(db.GetItem<WidthCameraModel>(item.Id));
+                db.DeleteAll<WidthCameraModel>();
+                Assert.Empty(db.GetItems<WidthCameraModel>());
+            }
         }
 
         [Fact]

@@ -135,7 +135,8 @@ namespace Shared.Models
                     return item.Id;
                 }
 
-                return _database.Insert(item);
+                _database.Insert(item);
+                return item.Id;
             }
         }
 

@@ -248,6 +248,7 @@ namespace SydaNex.Activity
             {
                 Holder = new SwitchHolder(viewHolder, () =>
                 {
+                    delayThread?.Invoke();
                     if (Holder.IsOn)
                     {
                         if (WhenIs != null)
@@ -262,8 +263,6 @@ namespace SydaNex.Activity
                             ScadaService.SetValue(WhenNotIs.Value);
                         }
                     }
-
-                    delayThread?.Invoke();
                 });
                 Holder.Message = textError;
 
@@ -279,12 +278,12 @@ namespace SydaNex.Activity
 
             public void SetOn()
             {
-                Holder.SetOn();
+                Holder.IsOn = true;
             }
 
             public void SetOff()
             {
-                Holder.SetOff();
+                Holder.IsOn = false;
             }
 
             public void BadSetOn()
@@ -429,8 +428,8 @@ namespace SydaNex.Activity
             _bigRedButton = new BigRedButton(_textAllOffButton, _textAllOff);
 
             _checkWaterFunc = new CheckNonClick(_chechWater);
-            _valveHvsFunc = new ChechClickValve(_slideViewValveGvs, "", _delayThread);
-            _valveGvsFunc = new ChechClickValve(_slideViewValveHvs, "Отключено за неуплату", _delayThread);
+            _valveHvsFunc = new ChechClickValve(_slideViewValveHvs, "", _delayThread);
+            _valveGvsFunc = new ChechClickValve(_slideViewValveGvs, "Отключено за неуплату", _delayThread);
 
             _chechWarmFunc = new CheckNonClick(_checkWarm);
             _warmValveFunc = new ChechClickValve(_warmValve, "Отключено за неуплату", _delayThread);
@@ -502,6 +501,11 @@ namespace SydaNex.Activity
 
         private void ApartmentLinearLayoutOnClick(object o, EventArgs eventArgs)
         {
+            if (_apartments?.Data == null)
+            {
+                return;
+            }
+
             var apartments = _apartments.Data.Select(c => $"{c}").ToArray();
             new AlertDialog.Builder(this).SetTitle("Выберите квартиру").SetCancelable(true).SetItems(
                 apartments,
@@ -517,7 +521,7 @@ namespace SydaNex.Activity
 
         private void UpdateAll()
         {
-            while (true)
+            while (!IsDestroyed)
             {
                 if (_apartment != null)
                 {
@@ -565,7 +569,7 @@ namespace SydaNex.Activity
         {
             try
             {
-                var events = DataClient.GetEvents().Data;
+                var events = DataClient.GetEvents().Data ?? new List<DatumEvents>();
                 var message = string.Concat(
                     events.Select(item => item.Room.House + " №" + item.Room.Number + " \n" + string.Join(";\n", item.Events.ToList()) + "\n"));
                 if (!string.IsNullOrEmpty(message))

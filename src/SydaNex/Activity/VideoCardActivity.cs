@@ -214,19 +214,20 @@ namespace SydaNex.Activity
                 _filterModel.Start = time;
                 ILocalDb db = CommonDb.GetDb();
                 db.DeleteAll<FilterCameraModel>();
+                _filterModel.Id = 0;
                 db.SaveItem(_filterModel);
                 _dateTextView.Text = time.ToString("d MMMM", System.Globalization.CultureInfo.CreateSpecificCulture("ru-RU"));
                 ShowLoaderInMainThread();
                 new Java.Lang.Thread(() =>
                 {
+                    var generator = new VideoUrlGenerate();
+
+                    _records = generator.GetListRecordsWithFilterOutOfRange(
+                        _cameraId,
+                        new DateTime(_year, _month, _day, 0, 0, 0),
+                        new DateTime(_year, _month, _day, 23, 59, 0));
                     RunOnUiThread(() =>
                     {
-                        var generator = new VideoUrlGenerate();
-
-                        _records = generator.GetListRecordsWithFilterOutOfRange(
-                            _cameraId,
-                            new DateTime(_year, _month, _day, 0, 0, 0),
-                            new DateTime(_year, _month, _day, 23, 59, 0));
                         if (_records != null)
                         {
                             _recordsRecyclerView.Visibility = ViewStates.Visible;

@@ -31,8 +31,8 @@ namespace SydaNex.Adapters
 
             var currentCamera = Camera[position];
 
-            videoHolder.RootLayout.Click -= null;
-            videoHolder.RootLayout.Click += delegate
+            videoHolder.RootLayout.Click -= videoHolder.ClickHandler;
+            videoHolder.ClickHandler = delegate
             {
                 var intent = new Intent(_context, typeof(VideoCardActivity));
 
@@ -42,6 +42,7 @@ namespace SydaNex.Adapters
                 _context.StartActivity(intent);
 
             };
+            videoHolder.RootLayout.Click += videoHolder.ClickHandler;
 
             var resourceUrl = new VideoUrlGenerate();
             var url = resourceUrl.GenerateJpegUrl(currentCamera.Id, 640);

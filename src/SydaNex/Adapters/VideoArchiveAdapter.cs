@@ -47,7 +47,8 @@ namespace SydaNex.Adapters
                 .DiskCacheStrategy(DiskCacheStrategy.Result)
                 .Into(videoHolder.VideoImageView);
 
-            videoHolder.VideoImageView.Click += delegate
+            videoHolder.VideoImageView.Click -= videoHolder.ClickHandler;
+            videoHolder.ClickHandler = delegate
             {
                 var intent = new Intent(_context, typeof(ShowVideoActivity));
                 intent.PutExtra("id", _currentCameraId.ToString());
@@ -56,6 +57,7 @@ namespace SydaNex.Adapters
                 intent.PutExtra("end", record.To.ToString());
                 _context.StartActivity(intent);
             };
+            videoHolder.VideoImageView.Click += videoHolder.ClickHandler;
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

@@ -50,7 +50,7 @@ namespace SydaNex.Helpers
             int totalHeight = 0;
             for (int i = 0; i < adapter.ItemCount; i++)
             {
-                var view = listView.FindViewById((int) adapter.GetItemId(i));
+                var view = listView.GetChildAt(i);
                 if (i == 0)
                 {
                     view.LayoutParameters = new ViewGroup.LayoutParams(desiredWidth, ViewGroup.LayoutParams.WrapContent);

@@ -1,3 +1,4 @@
+using System;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
@@ -11,6 +12,7 @@ namespace SydaNex.Holders
         public TextView TimeStartTextView { get; set; }
         public TextView TimeEndTextView { get; set; }
         public ImageView VideoImageView { get; set; }
+        public EventHandler ClickHandler { get; set; }
 
         public VideoArchiveHolder(View itemView) : base(itemView)
         {

@@ -1,3 +1,4 @@
+using System;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
@@ -9,6 +10,7 @@ namespace SydaNex.Holders
         public LinearLayout RootLayout { get; set; }
         public ImageView Image { get; set; }
         public TextView CameraName { get; set; }
+        public EventHandler ClickHandler { get; set; }
 
         public VideoHolder(View itemView) : base(itemView)
         {

@@ -90,7 +90,8 @@ namespace SydaNex.Models
                     return item.Id;
                 }
 
-                return database.Insert(item);
+                database.Insert(item);
+                return item.Id;
             }
         }
 

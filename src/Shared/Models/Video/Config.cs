@@ -31,7 +31,7 @@ namespace Shared.Models.Video
                 var config = new Config();
                 config.Properties.ForEach(w =>
                 {
-                    var propValue = properties.First(c => c.StartsWith(w.Name));
+                    var propValue = properties.FirstOrDefault(c => c.StartsWith(w.Name));
 
                     if (propValue != null)
                     {
@@ -60,14 +60,14 @@ namespace Shared.Models.Video
                 cameraConfig.ForEach(w =>
                 {
                     var nameStr = "cam." + w.FakeId + ".name=";
-                    var nameLine = cameraProperties.First(c => c.Contains(nameStr));
+                    var nameLine = cameraProperties.FirstOrDefault(c => c.Contains(nameStr));
                     if (nameLine != null)
                     {
-                        w.Name = nameLine.Substring(nameStr.Length + 2);
+                        w.Name = nameLine.Substring(nameStr.Length);
                     }
 
                     var rightsStr = "cam." + w.FakeId + ".rights=";
-                    nameLine = cameraProperties.First(c => c.Contains(rightsStr));
+                    nameLine = cameraProperties.FirstOrDefault(c => c.Contains(rightsStr));
                     if (nameLine != null)
                     {
                         w.Rights = int.Parse(nameLine.Substring(nameStr.Length + 2));

@@ -5,7 +5,7 @@
  * compared with the previous one: changed entries other than temperature and meter readings are
  * saved to the local database, and leak or intrusion entries raise toasts. Tapping a switch sends
  * a command and calls the shared delay action, which makes the poller wait and read again before
- * the screen is refreshed. The thread is aborted when the fragment is disposed.
+ * the screen is refreshed. The thread ends once the fragment is detached from its activity.
  */
 using System;
 using System.Collections.Generic;
@@ -118,8 +118,8 @@ namespace SydaNex.Activity.Fragments
             // hooks the tap handler.
             _bigRedButton = new BigRedButton(_textAllOffButton,_textAllOff );
             _checkWaterFunc = new CheckNonClick(_chechWater );
-            _valveHvsFunc = new ChechClickValve(_slideViewValveGvs,"",_delayThread );
-            _valveGvsFunc = new ChechClickValve(_slideViewValveHvs,"Отключено за неуплату",_delayThread );
+            _valveHvsFunc = new ChechClickValve(_slideViewValveHvs,"",_delayThread );
+            _valveGvsFunc = new ChechClickValve(_slideViewValveGvs,"Отключено за неуплату",_delayThread );
             _chechWarmFunc = new CheckNonClick(_checkWarm );
             _warmValveFunc = new ChechClickValve(_warmValve,"Отключено за неуплату",_delayThread );
             _lightFunc = new ChechClickValve(_light ,"Отключено за неуплату",_delayThread );
@@ -171,8 +171,8 @@ namespace SydaNex.Activity.Fragments
         private void UpdateAll()
         {
             // There is no pause between ordinary polls, so the loop runs as often as GetAllValues
-            // returns. Only the thread abort in Dispose ends it.
-            while (true)
+            // returns, until the fragment is detached.
+            while (Activity != null)
             {
                 var values = ScadaService.GetAllValues();
                 System.Console.WriteLine(JsonConvert.SerializeObject(values));
@@ -261,8 +261,7 @@ namespace SydaNex.Activity.Fragments
             {
                 Toast.MakeText(Activity, "Сработал датчик протечки", ToastLength.Long).Show();
             }
-            // Also requires the alarm holder's IsOn. That flag changes only through taps (the IsOn
-            // setter), not through SetOn/SetOff called by polling.
+            // Also requires the alarm holder's IsOn, which taps and polling both set.
             if (logs.Any(w => w.Key == "Сигнализация" && w.NextValue == "1" && _alarmFunc.Holder.IsOn))
             {
                 Toast.MakeText(Activity, "Сработал датчик вторжения", ToastLength.Long).Show();
@@ -455,8 +454,8 @@ namespace SydaNex.Activity.Fragments
         }
 
         /// <summary>
-        /// Base class for tappable two-state switches. Its tap action sends WhenIs after turning
-        /// on, or WhenNotIs after turning off, and then asks for the poll delay. OffName and OnName
+        /// Base class for tappable two-state switches. Its tap action asks for the poll delay, then
+        /// sends WhenIs after turning on, or WhenNotIs after turning off. OffName and OnName
         /// are read in this constructor. That works because the derived auto-property initializers
         /// run before the base constructor.
         /// </summary>
@@ -470,6 +469,9 @@ namespace SydaNex.Activity.Fragments
                 // The lambda reads Holder at tap time, after the constructor has assigned it.
                 Holder = new SwitchHolder(viewHolder, () =>
                 {
+                    // The delay is requested first, even when no command is configured, so no
+                    // snapshot read before the command repaints the switch.
+                    delayThread?.Invoke();
                     if (Holder.IsOn)
                     {
                         if (WhenIs != null)
@@ -484,8 +486,6 @@ namespace SydaNex.Activity.Fragments
                             ScadaService.SetValue(WhenNotIs.Value);
                         }
                     }
-                    // The delay is requested even when no command is configured.
-                    delayThread?.Invoke();
                 });
                 Holder.Message = textError;
                 Holder.RightButton.Text = OffName;
@@ -506,17 +506,16 @@ namespace SydaNex.Activity.Fragments
             }
 
             /// <summary>
-            /// Repaints only. Holder.IsOn keeps its last tapped value, and the next tap flips that
-            /// value, not the painted state.
+            /// Repaints and sets Holder.IsOn, so the next tap flips the painted state.
             /// </summary>
             public void SetOn()
             {
-                Holder.SetOn();
+                Holder.IsOn = true;
             }
 
             public void SetOff()
             {
-                Holder.SetOff();
+                Holder.IsOn = false;
             }
 
             public void BadSetOn() {}
