@@ -24,10 +24,13 @@ namespace SydaNex.Tests
     /// <summary>Jobs 15 and 16: helpers that no screen calls, run on the Android stand-in in this process.</summary>
     public class HelperTests
     {
-        private static T Launch<T>() where T : Android.App.Activity
+        internal static T Launch<T>(params (string Name, string Value)[] extras) where T : Android.App.Activity
         {
             Host.Start(typeof(Resource).Assembly);
-            Host.StartActivity(new Intent(null, typeof(T)));
+            var intent = new Intent(null, typeof(T));
+            foreach (var (name, value) in extras)
+                intent.PutExtra(name, value);
+            Host.StartActivity(intent);
             Host.Pump(5000);
             return (T)Host.Top;
         }

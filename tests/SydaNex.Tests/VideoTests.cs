@@ -163,12 +163,7 @@ namespace SydaNex.Tests
         public void ThePickedDaysRecordsLoadWhileTheScreenKeepsRunning()
         {
             var state = Env.Servers.State;
-            Host.Start(typeof(Resource).Assembly);
-            var intent = new Intent(null, typeof(VideoCardActivity));
-            intent.PutExtra("id", "2");
-            Host.StartActivity(intent);
-            Host.Pump(5000);
-            var card = (VideoCardActivity)Host.Top;
+            var card = HelperTests.Launch<VideoCardActivity>(("id", "2"));
             card.FindViewById<LinearLayout>(Resource.Id.DateLayout).PerformClick();
             var picker = (DatePickerDialog)Host.Dialogs.Last();
             using (var held = new ManualResetEventSlim())

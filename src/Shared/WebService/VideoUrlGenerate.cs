@@ -25,6 +25,9 @@ namespace Shared.WebService
 		public string Port { get; set; } = "81";
 		public int SplitThreshold { get; set; } = 1000;
 
+		private string EscapedLogin => Uri.EscapeDataString(Login);
+		private string EscapedPassword => Uri.EscapeDataString(Password);
+
 		public VideoUrlGenerate()
 		{
 
@@ -38,7 +41,7 @@ namespace Shared.WebService
 
         public string GenerateConfigString()
 		{
-			return string.Format(InterpolateConfig, Ip, Port, Version, Uri.EscapeDataString(Login), Uri.EscapeDataString(Password));
+			return string.Format(InterpolateConfig, Ip, Port, Version, EscapedLogin, EscapedPassword);
 		}
 
 		public string GenerateVideoString(int cameraId, int width = 360, int fps = 24)
@@ -52,7 +55,7 @@ namespace Shared.WebService
                 return result;
             }
 
-            return string.Format(InterpolateVideo, Ip, Port, Version, Guid.NewGuid(), cameraId, width, fps, Uri.EscapeDataString(Login), Uri.EscapeDataString(Password));
+            return string.Format(InterpolateVideo, Ip, Port, Version, Guid.NewGuid(), cameraId, width, fps, EscapedLogin, EscapedPassword);
 		}
 
         private void ErrAction(string arg1, string arg2)
@@ -62,40 +65,40 @@ namespace Shared.WebService
 
         public string GenerateVideoStringFromArchive(FilterCameraModel first, int cameraId, int width = 360, int fps = 24)
 		{
-			return string.Format(InterpolateVideoFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, first.Start.ToString("O").Replace("0000", ""), Uri.EscapeDataString(Login), Uri.EscapeDataString(Password), width, fps);
+			return string.Format(InterpolateVideoFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, first.Start.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width, fps);
 		}
 
 		public string GenerateVideoStringFromToArchive(DateTime start, DateTime end, int cameraId, int width = 360, int fps = 24)
 		{
-			return string.Format(InterpolateVideoFromTоArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, start.ToString("O").Replace("0000", ""), end.ToString("O").Replace("0000", ""), Uri.EscapeDataString(Login), Uri.EscapeDataString(Password), width, fps);
+			return string.Format(InterpolateVideoFromTоArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, start.ToString("O").Replace("0000", ""), end.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width, fps);
 		}
 
 		public string GenerateJpegUrl(int cameraId, int width = 640)
 		{
-			return string.Format(InterpolateJpeg, Ip, Port, cameraId, Version, Uri.EscapeDataString(Login), Uri.EscapeDataString(Password), width);
+			return string.Format(InterpolateJpeg, Ip, Port, cameraId, Version, EscapedLogin, EscapedPassword, width);
 		}
 
 		public string GenerateJpegUrlWithFilter(FilterCameraModel filter, int cameraId, int width = 640)
 		{
-			return string.Format(InterpolateJpegFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, filter.Start.ToString("O").Replace("0000", ""), Uri.EscapeDataString(Login), Uri.EscapeDataString(Password), width);
+			return string.Format(InterpolateJpegFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, filter.Start.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width);
 		}
 
         public string GenerateJpegUrlWithDateStart(DateTime dateStart, int cameraId, int width = 640)
         {
-            return string.Format(InterpolateJpegFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, dateStart.ToString("O").Replace("0000", ""), Uri.EscapeDataString(Login), Uri.EscapeDataString(Password), width);
+            return string.Format(InterpolateJpegFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, dateStart.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width);
         }
 
 
 		public string RequestListRecordsWithFilterOutOfRange(int cameraId, DateTime timeFrom, DateTime timeTo)
 		{
-			return string.Format(InterpolateListRecordOutOfRange, Ip, Port, Version, Guid.NewGuid(), cameraId, timeFrom.ToString("O").Replace("0000", ""), timeTo.ToString("O").Replace("0000", ""), Uri.EscapeDataString(Login), Uri.EscapeDataString(Password));
+			return string.Format(InterpolateListRecordOutOfRange, Ip, Port, Version, Guid.NewGuid(), cameraId, timeFrom.ToString("O").Replace("0000", ""), timeTo.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword);
 		}
 
 		public Records GetListRecordsWithFilterOutOfRange(int cameraId, DateTime timeFrom, DateTime timeTo)
 		{
 			var uri = RequestListRecordsWithFilterOutOfRange(cameraId, timeFrom, timeTo);
 
-			Console.WriteLine(string.IsNullOrEmpty(Password) ? uri : uri.Replace(Uri.EscapeDataString(Password), "***"));
+			Console.WriteLine(string.IsNullOrEmpty(Password) ? uri : uri.Replace(EscapedPassword, "***"));
 
 			using var webClient = new WebClient();
 
