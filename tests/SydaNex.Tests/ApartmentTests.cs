@@ -3,7 +3,7 @@ using Xunit;
 
 namespace SydaNex.Tests
 {
-    /// <summary>Jobs 7 to 9: the apartment tab, the apartment screen and the change log, on the device.</summary>
+    /// <summary>The apartment tab, the apartment screen and the change log, on the device.</summary>
     public class ApartmentTests
     {
         private static string Row(string screen, string id) =>

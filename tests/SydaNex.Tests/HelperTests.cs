@@ -21,7 +21,7 @@ using Xunit;
 
 namespace SydaNex.Tests
 {
-    /// <summary>Jobs 15 and 16: helpers that no screen calls, run on the Android stand-in in this process.</summary>
+    /// <summary>The phone call and the view helpers that no screen calls, run on the Android stand-in in this process.</summary>
     public class HelperTests
     {
         internal static T Launch<T>(params (string Name, string Value)[] extras) where T : Android.App.Activity

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SydaNex.Tests
 {
-    /// <summary>Jobs 2, 3, 10 and 11: drawer, main tabs, service requests and permissions, on the device.</summary>
+    /// <summary>The drawer, main tabs, service requests and permissions, on the device.</summary>
     public class ScreenTests
     {
         [Fact]

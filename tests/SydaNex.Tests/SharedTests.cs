@@ -12,7 +12,7 @@ using Xunit;
 
 namespace SydaNex.Tests
 {
-    /// <summary>Jobs 12 to 14, the database and the change log: Shared's code against the servers.</summary>
+    /// <summary>The account calls, the SCADA value, the database and the change log: Shared's code against the servers.</summary>
     public class SharedTests
     {
         private readonly Servers.State State = Env.Servers.State;

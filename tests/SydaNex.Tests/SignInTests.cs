@@ -2,7 +2,7 @@ using Xunit;
 
 namespace SydaNex.Tests
 {
-    /// <summary>Job 1: start and sign in.</summary>
+    /// <summary>Start and sign in.</summary>
     public class SignInTests
     {
         [Fact]

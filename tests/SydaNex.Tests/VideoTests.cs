@@ -19,7 +19,7 @@ using Record = Shared.Models.Video.Record;
 
 namespace SydaNex.Tests
 {
-    /// <summary>Jobs 4 to 6 on the device, and job 14: the video addresses and what the video server answers.</summary>
+    /// <summary>The cameras, the camera card and playback on the device; the video addresses and what the video server answers.</summary>
     public class VideoTests
     {
         [Fact]
