@@ -15,7 +15,7 @@ namespace Shared.WebService
 		private string InterpolateJpeg = "http://{0}:{1}/web2/secure/video/image.jpg?cam.id={2}&version={3}&login={4}&password={5}&imageWidth={6}";
         private string InterpolateJpegFromArchive = "http://{0}:{1}/web2/secure/video/action.do?version={2}&sessionid={3}&video_in=CAM:{4}&command=arc.frame&time={5}&login={6}&password={7}&imageWidth={8}";        
         private string InterpolateVideoFromArchive = "http://{0}:{1}/web2/secure/video/action.do?version={2}&sessionid={3}&video_in=CAM:{4}&command=arc.play&time_from={5}&login={6}&password={7}&imageWidth={8}&fps={9}";	
-		private string InterpolateVideoFromTоArchive = "http://{0}:{1}/web2/secure/video/action.do?version={2}&sessionid={3}&video_in=CAM:{4}&command=arc.play&time_from={5}&time_to={6}&login={7}&password={8}&imageWidth={9}&fps={10}";	
+		private string InterpolateVideoFromToArchive = "http://{0}:{1}/web2/secure/video/action.do?version={2}&sessionid={3}&video_in=CAM:{4}&command=arc.play&time_from={5}&time_to={6}&login={7}&password={8}&imageWidth={9}&fps={10}";	
 		private string InterpolateListRecordOutOfRange = "http://{0}:{1}/web2/secure/video/action.do?version={2}&sessionid={3}&video_in=CAM:{4}&command=arc.intervals&time_from={5}&time_to={6}&login={7}&password={8}";
 
 		public string Login { get; set; } = "demo-user";
@@ -58,19 +58,19 @@ namespace Shared.WebService
             return string.Format(InterpolateVideo, Ip, Port, Version, Guid.NewGuid(), cameraId, width, fps, EscapedLogin, EscapedPassword);
 		}
 
-        private void ErrAction(string arg1, string arg2)
+        private void ErrAction(string title, string message)
         {
-            Console.WriteLine($"Произошла ошибка при запросе {arg1} {arg2}");
+            Console.WriteLine($"Произошла ошибка при запросе {title} {message}");
         }
 
-        public string GenerateVideoStringFromArchive(FilterCameraModel first, int cameraId, int width = 360, int fps = 24)
+        public string GenerateVideoStringFromArchive(FilterCameraModel filter, int cameraId, int width = 360, int fps = 24)
 		{
-			return string.Format(InterpolateVideoFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, first.Start.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width, fps);
+			return string.Format(InterpolateVideoFromArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, filter.Start.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width, fps);
 		}
 
 		public string GenerateVideoStringFromToArchive(DateTime start, DateTime end, int cameraId, int width = 360, int fps = 24)
 		{
-			return string.Format(InterpolateVideoFromTоArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, start.ToString("O").Replace("0000", ""), end.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width, fps);
+			return string.Format(InterpolateVideoFromToArchive, Ip, Port, Version, Guid.NewGuid(), cameraId, start.ToString("O").Replace("0000", ""), end.ToString("O").Replace("0000", ""), EscapedLogin, EscapedPassword, width, fps);
 		}
 
 		public string GenerateJpegUrl(int cameraId, int width = 640)
