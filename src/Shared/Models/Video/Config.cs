@@ -43,11 +43,11 @@ namespace Shared.Models.Video
                 var cameraConfig = cameraProperties.Where(w => w.Contains(".id="))
                     .Select(w =>
                     {
-                        var propsFake = w.Replace("cam.", "");
-                        var id = propsFake.IndexOf('.');
-                        var fakeId = int.Parse(propsFake.Substring(0, id));
-                        var idId = propsFake.IndexOf('=');
-                        var idValue = int.Parse(propsFake.Substring(idId + 1));
+                        var idLine = w.Replace("cam.", "");
+                        var dotIndex = idLine.IndexOf('.');
+                        var fakeId = int.Parse(idLine.Substring(0, dotIndex));
+                        var equalsIndex = idLine.IndexOf('=');
+                        var idValue = int.Parse(idLine.Substring(equalsIndex + 1));
 
                         return new CameraConfig
                         {
@@ -67,10 +67,10 @@ namespace Shared.Models.Video
                     }
 
                     var rightsStr = "cam." + w.FakeId + ".rights=";
-                    nameLine = cameraProperties.FirstOrDefault(c => c.Contains(rightsStr));
-                    if (nameLine != null)
+                    var rightsLine = cameraProperties.FirstOrDefault(c => c.Contains(rightsStr));
+                    if (rightsLine != null)
                     {
-                        w.Rights = int.Parse(nameLine.Substring(nameStr.Length + 2));
+                        w.Rights = int.Parse(rightsLine.Substring(rightsStr.Length));
                     }
                 });
 
