@@ -186,9 +186,9 @@ namespace Shared.WebService
             }
         }
 
-        private static string ValidateValue(string ans2, GetValueEnum value)
+        private static string ValidateValue(string rawAnswer, GetValueEnum value)
         {
-            var answer = ans2 ?? "";
+            var answer = rawAnswer ?? "";
             var s = answer.Replace("\"", "");
 
             switch (value)

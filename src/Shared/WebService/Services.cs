@@ -9,7 +9,7 @@ namespace Shared.WebService
 	{
 	    public static async Task<LocalUser> Login(string email, string password)
 	    {
-            AuthSSOClient client = new AuthSSOClient((string)null);
+            AuthSSOClient client = new AuthSSOClient(null);
             string basicAuth = null;
             await Task.Run(() => basicAuth = client.CreateBasicAuth(email, password));
 
