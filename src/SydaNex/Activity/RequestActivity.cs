@@ -57,7 +57,7 @@ namespace SydaNex.Activity
         protected override void LoadAsyncElements()
         {
             base.LoadAsyncElements();
-            (ListDatum, Error) result = RequestServices.GetApartments();
+            var result = RequestServices.GetApartments();
             UserDataModel model = CommonDb.GetDb().GetFirstItem<UserDataModel>();
             try
             {
@@ -66,18 +66,18 @@ namespace SydaNex.Activity
 
                 if (_apartments == null)
                 {
-                    _apartments = result.Item1;
+                    _apartments = result.Data;
                 }
                 if (_types == null)
                 {
-                    _types = RequestServices.GetTypeRequest().Item1;
+                    _types = RequestServices.GetTypeRequest().RequestTypes;
                 }
 
             }
             catch (Exception)
             {
-                _apartments = result.Item1;
-                _types = RequestServices.GetTypeRequest().Item1;
+                _apartments = result.Data;
+                _types = RequestServices.GetTypeRequest().RequestTypes;
             }
         }
 
@@ -99,7 +99,7 @@ namespace SydaNex.Activity
                 .Builder(this)
                 .SetTitle("Выберите тип заявки")
                 .SetCancelable(true)
-                .SetItems(types, (itemSender, args) => { string type = types[(args).Which];
+                .SetItems(types, (itemSender, args) => { string type = types[args.Which];
                     _typeTextView.Text = $"Тип заявки : {type}";
                     _type = _types.FirstOrDefault(c => c.Title == type);
                 })
@@ -114,7 +114,7 @@ namespace SydaNex.Activity
                 .Builder(this)
                 .SetTitle("Выберите квартиру")
                 .SetCancelable(true)
-                .SetItems(apartments, (itemSender, args) => { string apartment = apartments[(args).Which];
+                .SetItems(apartments, (itemSender, args) => { string apartment = apartments[args.Which];
                     _apartmentTextView.Text = $"Квартира : {apartment}";
                     _apartment = _apartments.Data.FirstOrDefault(c => c.ToString() == apartment);}
                 )
@@ -148,20 +148,20 @@ namespace SydaNex.Activity
                 var result = RequestServices.SendRequest(apartment.RoomId, type.Id, text);
                 RunOnUiThread(() =>
                 {
-                    if (result.Item1 != null)
+                    if (result.Data != null)
                     {
                         AlertDialogHelper.ShowAlertDialog(
                             this,
                             WSString.RequestTitleSend,
-                            result.Item1.Success ? WSString.RequestTrueSend : WSString.RequestFalseSend,
+                            result.Data.Success ? WSString.RequestTrueSend : WSString.RequestFalseSend,
                             new AlertDialogButtonModel("ОК"));
                     }
-                    else if (result.Item2 != null)
+                    else if (result.Error != null)
                     {
-                        ShowErrorAlertDialog(result.Item2.ErrorDescription);
+                        ShowErrorAlertDialog(result.Error.ErrorDescription);
                         DissmissLoaderInMainThread();
                     }
-                    else if (result.Item1 == null && result.Item2 == null)
+                    else if (result.Data == null && result.Error == null)
                     {
                         ShowErrorAlertDialog(WSString.ErrorDoNotInternet);
                         DissmissLoaderInMainThread();
