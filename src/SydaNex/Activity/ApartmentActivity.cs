@@ -531,9 +531,9 @@ namespace SydaNex.Activity
                     Console.WriteLine(JsonConvert.SerializeObject(item));
                     while (_sleepTime != 0)
                     {
-                        var sleepCrope = _sleepTime;
+                        var time = _sleepTime;
                         _sleepTime = 0;
-                        System.Threading.Thread.Sleep(sleepCrope);
+                        System.Threading.Thread.Sleep(time);
                         allValues = ScadaService.GetAllValues();
                         (item, _) = RequestServices.GetApartmentData(_apartment.RoomId);
                     }
@@ -543,7 +543,7 @@ namespace SydaNex.Activity
             }
         }
 
-        private void Update(ScadaValues scadaValues, ApartmentData newServer)
+        private void Update(ScadaValues scadaValues, ApartmentData apartmentData)
         {
             if (scadaValues == null)
             {
@@ -552,7 +552,7 @@ namespace SydaNex.Activity
 
             RunOnUiThread(() =>
             {
-                FillFromValues(newServer);
+                FillFromValues(apartmentData);
 
                 var swithItems = GetSwitchableProperties(scadaValues);
                 swithItems.ForEach(w =>

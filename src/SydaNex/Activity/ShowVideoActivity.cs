@@ -55,7 +55,7 @@ namespace SydaNex.Activity
             var generator = new VideoUrlGenerate();
             
 
-            var g = generator.GenerateVideoStringFromToArchive(_startDateTime, _endDateTime, _cameraId, 360, 24);
+            var url = generator.GenerateVideoStringFromToArchive(_startDateTime, _endDateTime, _cameraId, 360, 24);
 
             _webView.SetWebViewClient(new WebViewClient());
             _webView.SetWebChromeClient(new WebChromeClient());
@@ -66,7 +66,7 @@ namespace SydaNex.Activity
             _webView.VerticalScrollBarEnabled = true;
             _webView.HorizontalScrollBarEnabled = true;
             _webView.Settings.JavaScriptCanOpenWindowsAutomatically = true;
-            _webView.LoadUrl(g);
+            _webView.LoadUrl(url);
         }
 
         private void OnSpinnerOnItemSelected(object o, AdapterView.ItemSelectedEventArgs itemSelectedEventArgs)

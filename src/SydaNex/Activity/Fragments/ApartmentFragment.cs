@@ -277,7 +277,7 @@ namespace SydaNex.Activity.Fragments
                 return;
             }
             var logs = values.Log(_lastValues);
-            var assigned = SelreDex.Models.CommonDb.GetDb();
+            var db = SelreDex.Models.CommonDb.GetDb();
             foreach (var item in logs)
             {
                 // Temperature and the four meter readings are left out of the saved log; every
@@ -287,7 +287,7 @@ namespace SydaNex.Activity.Fragments
                     item.Key != "Счетчик хвс" &&
                     item.Key != "Счетчик электроэнергии" &&
                     item.Key != "Счетчик тепла")
-                    assigned.SaveItem(item);
+                    db.SaveItem(item);
             }
             // Replaced after saving, so the next comparison runs against this snapshot.
             _lastValues = values;

@@ -33,10 +33,10 @@ namespace SydaNex.Activity.Fragments
         protected override void LoadAsyncElements()
         {
             base.LoadAsyncElements();
-            var assigned = SelreDex.Models.CommonDb.GetDb();
+            var db = SelreDex.Models.CommonDb.GetDb();
             // Sorted by Date descending. If GetItems returns null, _logs stays null and the
             // adapter receives null.
-            _logs = assigned.GetItems<ScadaLogModel>()?.OrderByDescending(x => x.Date).ToList();
+            _logs = db.GetItems<ScadaLogModel>()?.OrderByDescending(x => x.Date).ToList();
         }
 
         public override void OnResume()
