@@ -45,6 +45,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        LollipopMr1 = 22,
         P = 28
     }
 

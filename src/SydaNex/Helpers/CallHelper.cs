@@ -32,7 +32,7 @@ namespace SydaNex.Helpers
 
         public static void Call(string number, Context context, Action<Intent> start)
         {
-            var intentType = (int)Android.OS.Build.VERSION.SdkInt <= 22
+            var intentType = Android.OS.Build.VERSION.SdkInt <= Android.OS.BuildVersionCodes.LollipopMr1
                 ? Intent.ActionCall
                 : Intent.ActionDial;
 

@@ -37,7 +37,7 @@ namespace SydaNex.Models
         {
             var expandSpec = MeasureSpec.MakeMeasureSpec(Int32.MaxValue >> 2, MeasureSpecMode.AtMost);
             base.OnMeasure(widthMeasureSpec, expandSpec);
-            LayoutParameters.Height = (MeasuredHeight);
+            LayoutParameters.Height = MeasuredHeight;
         }
     }
 }
