@@ -39,7 +39,7 @@ namespace SydaNex.Adapters
         {
             var view = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.LogItemLayout, parent, false);
 
-            var holder = new LogHolder(view) { };
+            var holder = new LogHolder(view);
             return holder;
         }
 
